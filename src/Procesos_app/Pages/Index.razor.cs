@@ -1,6 +1,5 @@
 using Microsoft.JSInterop;
 using Microsoft.AspNetCore.Components.Forms;
-using Procesos_app.Data;
 using Radzen;
 using Radzen.Blazor;
 using Procesos_app.Shared.Services;
@@ -21,7 +20,7 @@ public partial class Index
 
 	public Rcon rconobj = new Rcon();
 	/// <summary>
-	/// Shown in the counter card. It is assigned only by sin_ss.
+	/// Shown in the counter card. It is assigned by sin_ss on load.
 	/// </summary>
 	public int num_ss;
 
@@ -33,6 +32,7 @@ public partial class Index
 	/// </summary>
 	protected override async Task OnInitializedAsync()
 	{
+		await sin_ss();
 		await Carga_datos();
 		await Carga_coactivo();
 	}
@@ -50,8 +50,12 @@ public partial class Index
 
 	private async Task sin_ss()
 	{
-		rconobj = await estadisticaServices.Sin_sancionar();
-		num_ss = rconobj.num;
+		try
+		{
+			rconobj = await estadisticaServices.Sin_sancionar();
+			num_ss = rconobj.num;
+		}
+		catch (Exception ex) { Console.WriteLine("Error en sin_ss: " + ex.Message); }
 	}
 	private async Task Prox_cad()
 	{

@@ -7,8 +7,7 @@ using Radzen.Blazor;
 using Procesos_app.Models;
 using Procesos_app.Shared.Services.SInfractores;
 using Microsoft.JSInterop;
-using static Procesos_app.Models.Usuario;
-using Procesos_app.Shared.Services.SUserPermisos;
+using static Procesos_app.Models.Usuarios;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Routing;
 using Npgsql;
@@ -330,9 +329,9 @@ public class Pinfractores : ComponentBase
             builder.AddAttribute(195, "class", "form-control");
             builder.AddAttribute(196, "maxlength", "13");
             builder.AddAttribute(197, "style", "font-weight: bold;");
-            // One-way value only: there is no onchange binder here, so text typed in this box is
-            // not written to the record.
-            builder.AddAttribute(198, "value", infractoresobj.cedula);
+            builder.AddAttribute(198, "value", BindConverter.FormatValue(infractoresobj.cedula));
+            builder.AddAttribute(293, "onchange", EventCallback.Factory.CreateBinder(this, value => infractoresobj.cedula = value, infractoresobj.cedula));
+            builder.SetUpdatesAttributeName("value");
             builder.CloseElement();
             builder.CloseElement();
             builder.CloseElement();

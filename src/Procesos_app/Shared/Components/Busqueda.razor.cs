@@ -8,7 +8,6 @@ using System.Net.Mail;
 using System.Net;
 using System.Numerics;
 using System.Security.Principal;
-using Procesos_app.Shared.DataGrid_Models.Response;
 using Radzen.Blazor;
 using System.Security.Claims;
 using static System.Net.WebRequestMethods;

@@ -1,0 +1,7 @@
+namespace Procesos_app.Shared.Services.UserAccesor
+{
+    public interface IUserContextService
+    {
+        string? GetUserMunicipio();
+    }
+}
