@@ -49,6 +49,7 @@ public class App : WebApplicationFactory<Program>
     {
         var ctx = new BunitContext();
         ctx.JSInterop.Mode = JSRuntimeMode.Loose;
+        ctx.JSInterop.Setup<Radzen.Blazor.Rendering.Rect>("Radzen.createChart", _ => true).SetResult(new Radzen.Blazor.Rendering.Rect { Width = 450, Height = 300 });
         var scope = Services.CreateScope();
         _scopes.Add(scope);
         ctx.Services.AddFallbackServiceProvider(scope.ServiceProvider);
