@@ -1,6 +1,7 @@
 using System.Security.Claims;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Authentication.Cookies;
+using Dapper;
 using Microsoft.EntityFrameworkCore;
 using Procesos_app;
 using Procesos_app.Shared.Components.ComponentServices.BusquedaService;
@@ -20,6 +21,9 @@ using Radzen;
 
 var builder = WebApplication.CreateBuilder(args);
 
+SqlMapper.AddTypeHandler(new FechaTypeHandler());
+
+builder.WebHost.UseStaticWebAssets();
 builder.Services.AddRazorComponents().AddInteractiveServerComponents();
 builder.Services.AddRadzenComponents();
 builder.Services.AddHttpContextAccessor();
