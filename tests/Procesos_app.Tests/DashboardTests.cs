@@ -21,14 +21,17 @@ public class DashboardTests : IDisposable
 
         var pagina = ctx.Render<Procesos_app.Pages.Index>();
 
-        pagina.WaitForAssertion(() => Assert.Equal("2", pagina.Find(".card-header.pt-0").TextContent.Trim()));
-        var graficos = pagina.FindAll(".rz-chart");
-        Assert.Equal(2, graficos.Count);
-        Assert.Contains("Notificado", Textos(graficos[0], "rz-tick-text"));
-        Assert.Equal(new[] { "0", "1", "0", "0", "0" }, Textos(graficos[0], "rz-series-data-label"));
-        var anios = Textos(graficos[1], "rz-tick-text");
-        Assert.Contains("2024", anios);
-        Assert.Contains("2023", anios);
-        Assert.Equal(new[] { "1", "1", "2" }, Textos(graficos[1], "rz-series-data-label").Order());
+        pagina.WaitForAssertion(() =>
+        {
+            Assert.Equal("2", pagina.Find(".card-header.pt-0").TextContent.Trim());
+            var graficos = pagina.FindAll(".rz-chart");
+            Assert.Equal(2, graficos.Count);
+            Assert.Contains("Notificado", Textos(graficos[0], "rz-tick-text"));
+            Assert.Equal(new[] { "0", "1", "0", "0", "0" }, Textos(graficos[0], "rz-series-data-label"));
+            var anios = Textos(graficos[1], "rz-tick-text");
+            Assert.Contains("2024", anios);
+            Assert.Contains("2023", anios);
+            Assert.Equal(new[] { "1", "1", "2" }, Textos(graficos[1], "rz-series-data-label").Order());
+        });
     }
 }
