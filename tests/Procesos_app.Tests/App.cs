@@ -53,6 +53,7 @@ public class App : WebApplicationFactory<Program>
         var scope = Services.CreateScope();
         _scopes.Add(scope);
         ctx.Services.AddFallbackServiceProvider(scope.ServiceProvider);
+        ctx.Services.AddScoped<DialogService>();
         var auth = ctx.AddAuthorization();
         auth.SetAuthorized("admin");
         auth.SetRoles(rol);
