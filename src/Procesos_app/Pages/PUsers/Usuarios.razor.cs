@@ -261,6 +261,7 @@ namespace Procesos_app.Pages.PUsers
                 }
 
                 var rest_Key = await UsuariosServices.Change_key(userobj.id, nkey1);
+                userobj.clave = (await UsuariosServices.GetUserById(userobj.id))?.clave;
                 await DialogService.Alert("Contraseña Cambiada,", "Alerta", new AlertOptions() { OkButtonText = "Ok", Style = "border-radius:30px;" });
                 mostrarClave = false;
 
@@ -276,6 +277,7 @@ namespace Procesos_app.Pages.PUsers
                 {
 
                     int result_reset = await UsuariosServices.Reset_key(userobj.id);
+                    userobj.clave = (await UsuariosServices.GetUserById(userobj.id))?.clave;
                     mostrarModal = false;
 
                 }
@@ -290,7 +292,7 @@ namespace Procesos_app.Pages.PUsers
             {
                 userobj = new Usuarios();
                 userobj.nivel = 1;
-                if (userobj.mun == "Predial_Pto_raltenor")
+                if (usermunicipio == "Predial_Pto_raltenor")
                 {
                     userobj.municipio = 1;
                 }
