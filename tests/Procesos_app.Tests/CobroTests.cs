@@ -104,4 +104,24 @@ public class CobroTests : IDisposable
         var hoy = DateTime.Today.ToString();
         Assert.Equal(2, Filas(p).Count(f => f.Contains(hoy)));
     }
+
+    [Fact]
+    public void Comparendo_picked_in_the_search_dialog_is_what_Consultar_lists()
+    {
+        App.Sql(Multas + "UPDATE comparendos SET cedula='222' WHERE comparendo='C6'");
+        using var ctx = Pagina();
+        var dialogo = ctx.Render<Radzen.Blazor.RadzenDialog>();
+        var p = ctx.Render<Pcoactivos>();
+
+        p.Find("select").Change("1");
+        p.FindAll(".input-group-append button")[0].Click();
+        dialogo.WaitForElement("#comparendoBusqueda").Change("222");
+        dialogo.Find(".input-group-append button").Click();
+        dialogo.WaitForElement("tr.rz-data-row td").Click();
+        Boton(dialogo, "Seleccionar").Click();
+        p.WaitForAssertion(() => Assert.Equal("C6", p.FindAll("input[type=text]")[0].GetAttribute("value")));
+        Boton(p, "Consultar").Click();
+
+        p.WaitForAssertion(() => Assert.Equal("1|C6", string.Join("|", Filas(p).Single().Split('|').Take(2))));
+    }
 }
