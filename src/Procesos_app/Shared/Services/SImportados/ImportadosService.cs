@@ -113,7 +113,7 @@ namespace Procesos_app.Shared.Services.SImportados
                     int filas = connection.Execute(@"INSERT INTO comparendos(comparendo,fecha,hora,lugar,cedula,tipo_id,placa,infraccion,valor,estado,agente,entidad,fecha_notif,fotomulta)
                         SELECT DISTINCT ON (i.comparendo) i.comparendo,i.fecha,i.hora,i.lugar,i.cedula,i.tipo_id,i.placa,i.infraccion,
                         i.valor+CASE WHEN p.cobra_adicional THEN i.valor_adic ELSE 0 END,i.estado,i.placa_agente,
-                        CASE WHEN i.polca THEN 2 ELSE 1 END,NULLIF(i.fecha_not,'0001-01-01'),i.fotomulta
+                        CASE WHEN i.polca THEN 2 ELSE 1 END,CASE WHEN i.fecha_not>'0001-01-01' THEN i.fecha_not END,i.fotomulta
                         FROM importados i JOIN parametros p ON p.id=@id ORDER BY i.comparendo,i.id DESC
                         ON CONFLICT (comparendo) DO UPDATE SET fecha=excluded.fecha,hora=excluded.hora,lugar=excluded.lugar,
                         cedula=excluded.cedula,tipo_id=excluded.tipo_id,placa=excluded.placa,infraccion=excluded.infraccion,
