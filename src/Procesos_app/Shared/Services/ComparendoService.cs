@@ -76,7 +76,7 @@ namespace Procesos_app.Shared.Services
                  connection.Open();
                     // The left join keeps tickets without an offender row. The name is apellidos
                     // and nombre joined by one space.
-                    var sql = "SELECT c.comparendo,c.fecha,c.valor,c.estado,c.infraccion,s_nulo(t.apellidos)||' '||s_nulo(t.nombre)  as nombre "
+                    var sql = "SELECT c.comparendo,to_char(c.fecha,'DD/MM/YYYY') as fecha,c.valor,c.estado,c.infraccion,s_nulo(t.apellidos)||' '||s_nulo(t.nombre)  as nombre "
                         +" FROM comparendos c left join infractores t on (t.cedula=c.cedula and t.tipo_ident=c.tipo_id) WHERE c.cedula like  @cedula";
                     // Prefix match: passing "123" sends "123%" and returns every cedula starting
                     // with 123. An empty string matches all tickets. A % or _ in the input also
