@@ -44,7 +44,8 @@ public class App : WebApplicationFactory<Program>
         return new NpgsqlCommand(sql, con).ExecuteScalar();
     }
 
-    /// <summary>A bunit context on the program's services, signed in with the given role.</summary>
+    /// <summary>A bunit context on the program's services, signed in with the given role; Radzen's services
+    /// are made on bunit's NavigationManager, as the program's is not initialized outside a circuit.</summary>
     public BunitContext Pagina(string rol = "2")
     {
         var ctx = new BunitContext();
@@ -53,7 +54,7 @@ public class App : WebApplicationFactory<Program>
         var scope = Services.CreateScope();
         _scopes.Add(scope);
         ctx.Services.AddFallbackServiceProvider(scope.ServiceProvider);
-        ctx.Services.AddScoped<DialogService>();
+        ctx.Services.AddRadzenComponents();
         var auth = ctx.AddAuthorization();
         auth.SetAuthorized("admin");
         auth.SetRoles(rol);

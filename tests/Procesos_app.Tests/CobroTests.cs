@@ -21,14 +21,6 @@ public class CobroTests : IDisposable
         INSERT INTO persuasivos(comparendo,fecha,fecven,transaccion) VALUES ('C5','2024-01-01','2024-01-31',1);
         INSERT INTO procesos(comparendo,fecha_mdto,estado,resolucion,expediente) VALUES ('C6','2024-01-01',1,'1','1');";
 
-    // The program's DialogService needs a live NavigationManager: the page gets one on bunit's.
-    private BunitContext Pagina()
-    {
-        var ctx = _app.Pagina();
-        ctx.Services.AddScoped<Radzen.DialogService>();
-        return ctx;
-    }
-
     private static IElement Boton<T>(IRenderedComponent<T> p, string texto) where T : Microsoft.AspNetCore.Components.IComponent =>
         p.FindAll("button").First(b => b.TextContent.Trim() == texto);
 
@@ -39,7 +31,7 @@ public class CobroTests : IDisposable
     public void Pasar_a_Persuasivo_for_a_year_makes_one_batch_that_Consultar_lists()
     {
         App.Sql(Multas);
-        using var ctx = Pagina();
+        using var ctx = _app.Pagina();
         App.Responder(ctx);
         var p = ctx.Render<Persuasivo>();
 
@@ -62,7 +54,7 @@ public class CobroTests : IDisposable
     public void Transacciones_popup_of_Persuasivos_lists_the_batches_and_picks_one()
     {
         App.Sql(Multas + "INSERT INTO persuasivos(comparendo,fecha,fecven,transaccion) VALUES ('C1','2024-02-01','2024-03-01',2),('C3','2024-02-01','2024-03-01',2);");
-        using var ctx = Pagina();
+        using var ctx = _app.Pagina();
         var p = ctx.Render<Persuasivo>();
 
         p.Find("select").Change("4");
@@ -85,7 +77,7 @@ public class CobroTests : IDisposable
     public void Pasar_a_Coactivo_by_batch_opens_procesos_that_Consultar_lists()
     {
         App.Sql(Multas + "INSERT INTO persuasivos(comparendo,fecha,fecven,transaccion) VALUES ('C1','2024-02-01','2024-03-01',2),('C2','2024-02-01','2024-03-01',2),('C3','2024-02-01','2024-03-01',2),('C6','2024-02-01','2024-03-01',2);");
-        using var ctx = Pagina();
+        using var ctx = _app.Pagina();
         App.Responder(ctx);
         var p = ctx.Render<Pcoactivos>();
 
@@ -109,7 +101,7 @@ public class CobroTests : IDisposable
     public void Comparendo_picked_in_the_search_dialog_is_what_Consultar_lists()
     {
         App.Sql(Multas + "UPDATE comparendos SET cedula='222' WHERE comparendo='C6'");
-        using var ctx = Pagina();
+        using var ctx = _app.Pagina();
         var dialogo = ctx.Render<Radzen.Blazor.RadzenDialog>();
         var p = ctx.Render<Pcoactivos>();
 

@@ -12,12 +12,9 @@ public class ImportacionTests : IDisposable
 
     public void Dispose() => _app.Dispose();
 
-    /// <summary>The page's context; Radzen's dialog services are made on bunit's NavigationManager
-    /// (the program's own is not initialized outside a circuit).</summary>
     private BunitContext Pagina(string rol = "2")
     {
         var ctx = _app.Pagina(rol);
-        ctx.Services.AddRadzenComponents();
         App.Responder(ctx, true);
         return ctx;
     }
