@@ -21,8 +21,13 @@ public class CobroTests : IDisposable
         INSERT INTO persuasivos(comparendo,fecha,fecven,transaccion) VALUES ('C5','2024-01-01','2024-01-31',1);
         INSERT INTO procesos(comparendo,fecha_mdto,estado,resolucion,expediente) VALUES ('C6','2024-01-01',1,'1','1');";
 
-    private static IElement Boton<T>(IRenderedComponent<T> p, string texto) where T : Microsoft.AspNetCore.Components.IComponent =>
-        p.FindAll("button").First(b => b.TextContent.Trim() == texto);
+    /// <summary>The button with that text, once the page shows it.</summary>
+    private static IElement Boton<T>(IRenderedComponent<T> p, string texto) where T : Microsoft.AspNetCore.Components.IComponent
+    {
+        IElement boton = null;
+        p.WaitForAssertion(() => Assert.NotNull(boton = p.FindAll("button").FirstOrDefault(b => b.TextContent.Trim() == texto)));
+        return boton;
+    }
 
     private static string[] Filas<T>(IRenderedComponent<T> p, string grid = ".card-body") where T : Microsoft.AspNetCore.Components.IComponent =>
         p.FindAll(grid + " tr.rz-data-row").Select(f => string.Join("|", f.QuerySelectorAll("td").Select(c => c.TextContent.Trim()))).ToArray();

@@ -87,6 +87,7 @@ public class ConsultaTests : IDisposable
         dialogo.Find(".input-group-append button").Click();
         dialogo.WaitForAssertion(() => Assert.Equal(2, dialogo.FindAll(".rz-data-row").Count), Espera);
         dialogo.FindAll(".rz-data-row td").First(td => td.TextContent.Trim() == "99002").Click();
+        dialogo.WaitForAssertion(() => Assert.Contains(dialogo.FindAll("button"), b => b.TextContent.Contains("Seleccionar")), Espera);
         dialogo.FindAll("button").First(b => b.TextContent.Contains("Seleccionar")).Click();
 
         pagina.WaitForAssertion(() =>
