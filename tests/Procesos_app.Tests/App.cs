@@ -63,6 +63,16 @@ public class App : WebApplicationFactory<Program>
         return ctx;
     }
 
+    /// <summary>Posts the login page's form to the program's sign-in endpoint.</summary>
+    public async Task<HttpResponseMessage> Ingresar(string login, string clave)
+    {
+        var client = CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });
+        return await client.PostAsync("/login", new FormUrlEncodedContent(new Dictionary<string, string>
+        {
+            ["mun"] = Db, ["login"] = login, ["clave"] = clave,
+        }));
+    }
+
     /// <summary>Answers the next confirmation or alert dialog of the page with the given result.</summary>
     public static void Responder(BunitContext ctx, bool resultado = true)
     {

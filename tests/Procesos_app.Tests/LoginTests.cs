@@ -1,6 +1,5 @@
 using System.Security.Claims;
 using Microsoft.AspNetCore.Authentication.Cookies;
-using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Options;
 
@@ -12,19 +11,10 @@ public class LoginTests : IDisposable
 
     public void Dispose() => _app.Dispose();
 
-    private async Task<HttpResponseMessage> Ingresar(string login, string clave)
-    {
-        var client = _app.CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });
-        return await client.PostAsync("/login", new FormUrlEncodedContent(new Dictionary<string, string>
-        {
-            ["mun"] = App.Db, ["login"] = login, ["clave"] = clave,
-        }));
-    }
-
     [Fact]
     public async Task Seeded_admin_signs_in_with_its_claims()
     {
-        var respuesta = await Ingresar("admin", "123");
+        var respuesta = await _app.Ingresar("admin", "123");
 
         Assert.Equal("/Principal", respuesta.Headers.Location?.ToString());
         var cookie = respuesta.Headers.GetValues("Set-Cookie").Single(c => c.StartsWith(".AspNetCore.Cookies="));
@@ -41,12 +31,12 @@ public class LoginTests : IDisposable
     [Fact]
     public async Task Wrong_password_or_disabled_user_is_refused()
     {
-        var mala = await Ingresar("admin", "1234");
+        var mala = await _app.Ingresar("admin", "1234");
         Assert.Equal("/?error=1", mala.Headers.Location?.ToString());
         Assert.False(mala.Headers.Contains("Set-Cookie"));
 
         App.Sql("UPDATE usuarios SET habilitado=false");
-        var deshabilitado = await Ingresar("admin", "123");
+        var deshabilitado = await _app.Ingresar("admin", "123");
         Assert.Equal("/?error=1", deshabilitado.Headers.Location?.ToString());
     }
 }

@@ -1,6 +1,5 @@
 using AngleSharp.Dom;
 using Bunit;
-using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.AspNetCore.Components.Web;
 using Procesos_app.Pages.PUsers;
 
@@ -53,16 +52,6 @@ public class UsuariosTests : IDisposable
 
     private static string Clave(string login) => (string)App.Sql($"SELECT clave FROM usuarios WHERE login='{login}'");
 
-    private async Task<string> Ingresar(string login, string clave)
-    {
-        var client = _app.CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });
-        var respuesta = await client.PostAsync("/login", new FormUrlEncodedContent(new Dictionary<string, string>
-        {
-            ["mun"] = App.Db, ["login"] = login, ["clave"] = clave,
-        }));
-        return respuesta.Headers.Location?.ToString();
-    }
-
     [Fact]
     public void Administrador_sees_the_users_and_finds_them_by_name()
     {
@@ -100,13 +89,13 @@ public class UsuariosTests : IDisposable
         await Pulsar(pagina, "#detalleModal button", "Agregar");
         Assert.Contains(Filas(pagina), f => f.Contains("mruiz"));
         Assert.Equal(App.Db, App.Sql("SELECT mun FROM usuarios WHERE login='mruiz'"));
-        Assert.Equal("/Principal", await Ingresar("mruiz", "123"));
+        Assert.Equal("/Principal", (await _app.Ingresar("mruiz", "123")).Headers.Location?.ToString());
 
         Editar(pagina, "mruiz");
         await CambiarClave(pagina, "123", "abc9", "abc9");
 
-        Assert.Equal("/Principal", await Ingresar("mruiz", "abc9"));
-        Assert.Equal("/?error=1", await Ingresar("mruiz", "123"));
+        Assert.Equal("/Principal", (await _app.Ingresar("mruiz", "abc9")).Headers.Location?.ToString());
+        Assert.Equal("/?error=1", (await _app.Ingresar("mruiz", "123")).Headers.Location?.ToString());
     }
 
     [Fact]
