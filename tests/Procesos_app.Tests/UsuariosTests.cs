@@ -87,7 +87,7 @@ public class UsuariosTests : IDisposable
 
         Campo(pagina, "Nombre").Change("Maria Ruiz");
         await Pulsar(pagina, "#detalleModal button", "Agregar");
-        Assert.Contains(Filas(pagina), f => f.Contains("mruiz"));
+        Assert.Contains(Filas(pagina), f => f.Contains("mruiz") && f.Contains("admin"));
         Assert.Equal(App.Db, App.Sql("SELECT mun FROM usuarios WHERE login='mruiz'"));
         Assert.Equal("/Principal", (await _app.Ingresar("mruiz", "123")).Headers.Location?.ToString());
 

@@ -226,6 +226,7 @@ namespace Procesos_app.Pages.PUsers
                     {
                         throw new InvalidOperationException("El municipio no puede ser nulo o vacío.");
                     }
+                    userobj.usuario_creo = user.Identity.Name;
                     int result = await UsuariosServices.Add(userobj);
 
                     user_obj = await GetAll();
