@@ -41,7 +41,7 @@ public class CobroTests : IDisposable
         var p = ctx.Render<Persuasivo>();
 
         p.Find("select").Change("2");
-        p.Find("input[type=number]").Change("2023");
+        p.WaitForElement("input[type=number]:not([disabled])").Change("2023");
         Boton(p, "Pasar a Persuasivo").Click();
 
         p.WaitForAssertion(() => Assert.Equal("C1:2,C2:2,C5:1,C6:2",
@@ -49,7 +49,7 @@ public class CobroTests : IDisposable
         Assert.Equal(3L, App.Sql("SELECT count(*) FROM persuasivos WHERE fecha=current_date AND fecven=current_date+30"));
 
         p.Find("select").Change("4");
-        p.FindAll("input[type=text]")[1].Change("2");
+        p.WaitForElement("input[type=text]:not([disabled])").Change("2");
         Boton(p, "Consultar").Click();
 
         p.WaitForAssertion(() => Assert.Equal(new[] { "C1", "C2", "C6" }, Filas(p).Select(f => f.Split('|')[0])));
@@ -63,7 +63,7 @@ public class CobroTests : IDisposable
         var p = ctx.Render<Persuasivo>();
 
         p.Find("select").Change("4");
-        p.FindAll(".input-group-append button")[1].Click();
+        p.WaitForElement(".input-group-append button:not([disabled])").Click();
 
         p.WaitForAssertion(() => Assert.Equal(2, Filas(p, ".modal-body").Length));
         var filas = Filas(p, ".modal-body");
@@ -87,7 +87,7 @@ public class CobroTests : IDisposable
         var p = ctx.Render<Pcoactivos>();
 
         p.Find("select").Change("4");
-        p.FindAll("input[type=text]")[1].Change("2");
+        p.WaitForElement("input[type=text]:not([disabled])").Change("2");
         Boton(p, "Pasar a Coactivo").Click();
 
         p.WaitForAssertion(() => Assert.Equal("C1,C2,C6", App.Sql("SELECT string_agg(comparendo,',' ORDER BY comparendo) FROM procesos")));
@@ -111,7 +111,7 @@ public class CobroTests : IDisposable
         var p = ctx.Render<Pcoactivos>();
 
         p.Find("select").Change("1");
-        p.FindAll(".input-group-append button")[0].Click();
+        p.WaitForElement(".input-group-append button:not([disabled])").Click();
         dialogo.WaitForElement("#comparendoBusqueda").Change("222");
         dialogo.Find(".input-group-append button").Click();
         dialogo.WaitForElement("tr.rz-data-row td").Click();

@@ -106,7 +106,7 @@ public class ConsultaTests : IDisposable
         pagina.WaitForAssertion(() => Assert.Contains("PEREZ JUAN", pagina.Markup), Espera);
 
         Pulsar(pagina, "Cargar Pdf");
-        pagina.Find("#detalleModal input[type=text]").Change("Acta de notificacion");
+        pagina.WaitForElement("#detalleModal[style*=block] input[type=text]").Change("Acta de notificacion");
         pagina.Find("#detalleModal input[type=date]").Change("2025-03-10");
         pagina.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromText("contenido del acta", "acta.pdf"));
         Pulsar(pagina, "Grabar");

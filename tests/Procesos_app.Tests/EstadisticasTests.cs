@@ -19,7 +19,7 @@ public class EstadisticasTests : IDisposable
         pagina.WaitForAssertion(() => Assert.Contains("Mandamiento de Pago", pagina.Find(".rz-chart").TextContent));
         pagina.FindAll("button.nav-link")[1].Click();
 
-        pagina.FindAll("input[type=date]")[0].Change("2024-03-01");
+        pagina.WaitForElements("input[type=date]")[0].Change("2024-03-01");
         pagina.FindAll("input[type=date]")[1].Change("2024-03-31");
         pagina.FindAll("button").Single(b => b.TextContent == "Consultar").Click();
 

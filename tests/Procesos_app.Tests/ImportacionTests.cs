@@ -57,6 +57,7 @@ public class ImportacionTests : IDisposable
         App.Sql("UPDATE parametros SET cobra_adicional=true");
         Cargar(pagina, Multa("C1", "111", "Rojas Paz", 150, 20, "S") + "\n" + Multa("C2", "222", "Diaz", 200, 30, "N") + "\n");
         FilasEnGrilla(pagina, "C1", "C2");
+        pagina.WaitForAssertion(() => Assert.Contains("150", pagina.Find("tr.rz-data-row").TextContent));
         Procesar(pagina);
 
         pagina.WaitForAssertion(() => Assert.Equal("C1 170|C2 230",
@@ -87,6 +88,7 @@ public class ImportacionTests : IDisposable
         using var ctx = Pagina();
         var pagina = ctx.Render<Pimportacion>();
         pagina.FindAll("button.nav-link")[1].Click();
+        pagina.WaitForAssertion(() => Assert.Contains("active", pagina.FindAll("button.nav-link")[1].ClassName));
 
         Cargar(pagina, "1,2024-04-01,09:00,20240401,01,pago,150000,0,150000,x,111,1,05001,9,C2\r\nC1,corta\r\n");
         FilasEnGrilla(pagina, "C2");

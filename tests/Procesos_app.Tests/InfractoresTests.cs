@@ -21,7 +21,7 @@ public class InfractoresTests : IDisposable
         pagina.FindAll(css).First(b => b.TextContent.Trim() == texto).Click();
 
     private static void Campo(IRenderedComponent<Pinfractores> pagina, int n, string valor) =>
-        pagina.FindAll("#detalleModal input")[n].Change(valor);
+        pagina.WaitForElements("#detalleModal[style*=block] input")[n].Change(valor);
 
     private static IRenderedComponent<Pinfractores> Abrir(BunitContext ctx)
     {
@@ -44,7 +44,7 @@ public class InfractoresTests : IDisposable
         var pagina = Abrir(ctx);
 
         Pulsar(pagina, "button.rz-button", "add");
-        pagina.Find("#detalleModal select").Change("4");
+        pagina.WaitForElement("#detalleModal[style*=block] select").Change("4");
         Campo(pagina, 0, "900123");
         Campo(pagina, 1, "Ana");
         Campo(pagina, 2, "Perez");

@@ -36,8 +36,10 @@ public class ParametrosTests : IDisposable
         Campo(pagina, "Valor Recibo").Change("1500.5");
         Campo(pagina, "Terminación Ley De Descuento").Change("2024-03-01");
         Pulsar(pagina, "button.nav-link", "Valor Adicional");
+        pagina.WaitForAssertion(() => Campo(pagina, "Cobra Valor Adicional"));
         Campo(pagina, "Cobra Valor Adicional").Change(true);
         Pulsar(pagina, "button.nav-link", "Proceso contravencional");
+        pagina.WaitForAssertion(() => Campo(pagina, "No Dias Pasar a Persuasivo"));
         Campo(pagina, "No Dias Pasar a Persuasivo").Change("45");
         Campo(pagina, "Resolución Manual").Change(true);
         Pulsar(pagina, "button", "Guardaar");
@@ -75,7 +77,7 @@ public class ParametrosTests : IDisposable
         pagina.WaitForAssertion(() => Assert.Equal(5, pagina.FindAll(".rz-data-row").Count));
 
         pagina.FindAll(".rz-data-row")[1].QuerySelector("button")!.Click();
-        pagina.FindAll("#detalleModal input")[2].Change("12.5");
+        pagina.WaitForElements("#detalleModal[style*=block] input")[2].Change("12.5");
         Pulsar(pagina, "#detalleModal button", "Actualizar");
 
         pagina.WaitForAssertion(() => Assert.Equal("2:12.5", App.Sql("SELECT string_agg(id||':'||porc, ',') FROM estados_proc WHERE porc<>0")));

@@ -38,8 +38,12 @@ public class UsuariosTests : IDisposable
     private static IElement Campo(IRenderedComponent<PUsuarios> pagina, string etiqueta) =>
         pagina.FindAll(".form-group").First(g => g.QuerySelector("label")!.TextContent == etiqueta).QuerySelector("input")!;
 
-    private static void Editar(IRenderedComponent<PUsuarios> pagina, string login) =>
+    /// <summary>Clicks the row's Editar and waits for its user in the form.</summary>
+    private static void Editar(IRenderedComponent<PUsuarios> pagina, string login)
+    {
         pagina.FindAll(".rz-data-row").First(f => f.TextContent.Contains(login)).QuerySelector("button")!.Click();
+        pagina.WaitForElement($"#detalleModal[style*=block] input[value='{login}']");
+    }
 
     private static async Task CambiarClave(IRenderedComponent<PUsuarios> pagina, string actual, string nueva, string confirmar)
     {
