@@ -66,6 +66,20 @@ public class ImportacionTests : IDisposable
     }
 
     [Fact]
+    public void Fines_file_the_database_refuses_gives_an_alert()
+    {
+        using var ctx = Pagina();
+        var titulos = new List<string>();
+        ctx.Services.GetRequiredService<DialogService>().OnOpen += (titulo, _, _, _) => titulos.Add(titulo);
+        var pagina = ctx.Render<Pimportacion>();
+        App.Sql("ALTER TABLE importados RENAME TO importados_x");
+
+        Cargar(pagina, Multa("C1", "111", "Rojas", 100, 20, "S"));
+
+        pagina.WaitForAssertion(() => Assert.Equal(new[] { "Importar Plano" }, titulos));
+    }
+
+    [Fact]
     public void Standard_user_cannot_process_fines()
     {
         using var ctx = Pagina("1");
@@ -90,7 +104,8 @@ public class ImportacionTests : IDisposable
         pagina.FindAll("button.nav-link")[1].Click();
         pagina.WaitForAssertion(() => Assert.Contains("active", pagina.FindAll("button.nav-link")[1].ClassName));
 
-        Cargar(pagina, "1,2024-04-01,09:00,20240401,01,pago,150000,0,150000,x,111,1,05001,9,C2\r\nC1,corta\r\n");
+        Cargar(pagina, "n,fecha,hora,fecha_real,canal,descrip,efectivo,cheque,recaudo,otro,infractor,tipo,divipo,num,comparendo\r\n"
+            + "1,2024-04-01,09:00,20240401,01,pago,150000,0,150000,x,111,1,05001,9,C2\r\n1,2024-04-01,09:00,20240401,01,pago,mil,0,1000,x,111,1,05001,9,C1\r\nC1,corta\r\n");
         FilasEnGrilla(pagina, "C2");
         Procesar(pagina);
 

@@ -52,7 +52,7 @@ public class ParametrosTests : IDisposable
     }
 
     [Fact]
-    public void Empty_secretaria_gives_the_Campos_Vacios_alert_and_saves_nothing()
+    public void Empty_secretaria_or_a_save_the_database_refuses_gives_an_alert_and_saves_nothing()
     {
         using var ctx = _app.Pagina();
         string alerta = null;
@@ -62,6 +62,14 @@ public class ParametrosTests : IDisposable
 
         Campo(pagina, "Secretaria").Change("");
         Campo(pagina, "Ciudad").Change("Raltenor");
+        Pulsar(pagina, "button", "Guardaar");
+
+        pagina.WaitForAssertion(() => Assert.Equal("Alerta", alerta));
+        Assert.Equal("", App.Sql("SELECT ciudad FROM parametros WHERE id=1"));
+
+        alerta = null;
+        App.Sql("ALTER TABLE parametros ADD CHECK (ciudad <> 'Raltenor')");
+        Campo(pagina, "Secretaria").Change("Secretaria de Transito");
         Pulsar(pagina, "button", "Guardaar");
 
         pagina.WaitForAssertion(() => Assert.Equal("Alerta", alerta));

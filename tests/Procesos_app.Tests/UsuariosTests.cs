@@ -103,6 +103,20 @@ public class UsuariosTests : IDisposable
     }
 
     [Fact]
+    public async Task Added_user_keeps_the_chosen_alcaldia()
+    {
+        using var ctx = Contexto();
+        var pagina = Abrir(ctx);
+        await Pulsar(pagina, "button.rz-button", "add");
+        Campo(pagina, "Login").Change("mruiz");
+        Campo(pagina, "Nombre").Change("Maria Ruiz");
+        pagina.Find("#lClaseVehiculo").Change("2");
+        await Pulsar(pagina, "#detalleModal button", "Agregar");
+
+        Assert.Equal("2 Predial_Wellemex", App.Sql("SELECT municipio||' '||mun FROM usuarios WHERE login='mruiz'"));
+    }
+
+    [Fact]
     public async Task Wrong_or_former_current_password_or_a_mismatch_is_refused()
     {
         var antes = Clave("jperez");
@@ -114,6 +128,9 @@ public class UsuariosTests : IDisposable
         Assert.Equal(antes, Clave("jperez"));
 
         await CambiarClave(pagina, "123", "abc9", "abc8");
+        Assert.Equal(antes, Clave("jperez"));
+
+        await CambiarClave(pagina, "123", "", "");
         Assert.Equal(antes, Clave("jperez"));
 
         await CambiarClave(pagina, "123", "abc9", "abc9");

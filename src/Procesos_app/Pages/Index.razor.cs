@@ -60,7 +60,7 @@ public partial class Index
 	private async Task Prox_cad()
 	{
 		rconobj = await estadisticaServices.Por_caducar();
-
+		num_cad = rconobj.num;
 	}
 	void OnSeriesClick(Radzen.SeriesClickEventArgs args)
 	{

@@ -677,7 +677,7 @@ namespace Procesos_app.Pages.PCoctivos
         }
         /// <summary>
         /// Runs the listing query with the current option and all filter values. On failure the
-        /// error is only written to the console, and Itemlist keeps the previous results.
+        /// error is shown in an alert, and Itemlist keeps the previous results.
         /// </summary>
         private async Task Carga_datos()
         {
@@ -698,6 +698,7 @@ namespace Procesos_app.Pages.PCoctivos
             catch (Exception es2)
             {
                 Console.WriteLine("Error en getresoluciones: " + es2.Message);
+                await DialogService.Alert("Error en la consulta: " + es2.Message, "Coactivo", new AlertOptions() { OkButtonText = "Ok", Style = "border-radius:30px;" });
             }
 
         }
@@ -734,6 +735,7 @@ namespace Procesos_app.Pages.PCoctivos
                 catch (Exception es2)
                 {
                     Console.WriteLine("Error al generar acuerdo: " + es2.Message);
+                    await DialogService.Alert("Error al pasar a coactivo: " + es2.Message, "Coactivo", new AlertOptions() { OkButtonText = "Ok", Style = "border-radius:30px;" });
                     // Both paths reset bot. Otherwise a failed run would leave the progress bar
                     // showing until the page reloads.
                     bot = false;

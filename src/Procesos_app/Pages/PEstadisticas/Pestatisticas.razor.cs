@@ -28,6 +28,7 @@ namespace Procesos_app.Pages.PEstadisticas
 
         [Inject] IestadisticaService estadisticaServices { get; set; }
         [Inject] IComparendoService ComparendoService { get; set; }
+        [Inject] DialogService DialogService { get; set; }
         /// <summary>
         /// Exactly one of tab1 and tab2 should be true; tab1 starts true and tab2 starts false, so
         /// the first tab is shown on load.
@@ -304,13 +305,14 @@ namespace Procesos_app.Pages.PEstadisticas
         {
             try
             {
-                // If the call throws, the error is written to the console and Xinfrac keeps the
+                // If the call throws, the error is shown in an alert and Xinfrac keeps the
                 // results of the last successful query.
                 Xinfrac = await estadisticaServices.Por_Infraccion(desde, hasta);
             }
             catch (Exception e)
             {
                 Console.WriteLine("Error en getresoluciones: " + e.Message);
+                await DialogService.Alert("Error en la consulta: " + e.Message, "Estadisticas", new AlertOptions() { OkButtonText = "Ok", Style = "border-radius:30px;" });
             }
         }
 

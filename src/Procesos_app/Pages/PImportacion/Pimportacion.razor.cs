@@ -556,6 +556,7 @@ namespace Procesos_app.Pages.PImportacion
                     catch (Exception ex)
                     {
                         Console.WriteLine($"Error al leer el archivo: {ex.Message}");
+                        await DialogService.Alert($"Error al leer el archivo: {ex.Message}", "Importar Plano", new AlertOptions() { OkButtonText = "Ok", Style = "border-radius:30px;" });
                     }
                 }
             }
@@ -580,29 +581,36 @@ namespace Procesos_app.Pages.PImportacion
                         {
                        
                             // Dividir la línea por comas
-                            string[] columnas = linea.Split(',');
+                            string[] columnas = linea.TrimEnd('\r').Split(',');
 
                             if (columnas.Length >= 15) // Verificar que haya al menos 15 columnas
                             {
-                                // Crear un nuevo registro de recaudo desde las columnas
-                                Recaudo_Externo nuevoRegistro = new Recaudo_Externo();
-                                nuevoRegistro.comparendo = columnas[14];
-                                nuevoRegistro.infractor = columnas[10];
-                                nuevoRegistro.fecha = DateTime.Parse(columnas[1]);
-                                nuevoRegistro.fecha_real = columnas[3];
-                                nuevoRegistro.hora = columnas[2];
-                                nuevoRegistro.efectivo = double.Parse(columnas[6]);
-                                nuevoRegistro.cheque = double.Parse(columnas[7]);
-                                nuevoRegistro.vlr_adicional = 0;
-                                nuevoRegistro.tipo_rec = int.Parse(columnas[11]);
-                                nuevoRegistro.otro = columnas[9];
-                                nuevoRegistro.cod_canal = columnas[4];
-                                nuevoRegistro.divipo = columnas[12];
-                                nuevoRegistro.recaudo = double.Parse(columnas[8]);
-                                nuevoRegistro.descrip = columnas[5];
-                                nuevoRegistro.num_con = columnas[13];
-                                 ImportServices.Addrec(nuevoRegistro);
-                                 await Mostrar_rec();
+                                try
+                                {
+                                    // Crear un nuevo registro de recaudo desde las columnas
+                                    Recaudo_Externo nuevoRegistro = new Recaudo_Externo();
+                                    nuevoRegistro.comparendo = columnas[14];
+                                    nuevoRegistro.infractor = columnas[10];
+                                    nuevoRegistro.fecha = DateTime.Parse(columnas[1]);
+                                    nuevoRegistro.fecha_real = columnas[3];
+                                    nuevoRegistro.hora = columnas[2];
+                                    nuevoRegistro.efectivo = double.Parse(columnas[6]);
+                                    nuevoRegistro.cheque = double.Parse(columnas[7]);
+                                    nuevoRegistro.vlr_adicional = 0;
+                                    nuevoRegistro.tipo_rec = int.Parse(columnas[11]);
+                                    nuevoRegistro.otro = columnas[9];
+                                    nuevoRegistro.cod_canal = columnas[4];
+                                    nuevoRegistro.divipo = columnas[12];
+                                    nuevoRegistro.recaudo = double.Parse(columnas[8]);
+                                    nuevoRegistro.descrip = columnas[5];
+                                    nuevoRegistro.num_con = columnas[13];
+                                     ImportServices.Addrec(nuevoRegistro);
+                                     await Mostrar_rec();
+                                }
+                                catch (Exception ex)
+                                {
+                                    Console.WriteLine($"Error al procesar la línea: {ex.Message}");
+                                }
                             }
                         }
                     }
@@ -646,8 +654,15 @@ namespace Procesos_app.Pages.PImportacion
                 bot2 = true;
                 bot = false;
                 StateHasChanged();
-                await ImportServices.Procesa_Comp(1);
-                await DialogService.Alert("Archivo Procesado.", "Importar Plano", new AlertOptions() { OkButtonText = "Ok", Style = "border-radius:30px;" });
+                try
+                {
+                    await ImportServices.Procesa_Comp(1);
+                    await DialogService.Alert("Archivo Procesado.", "Importar Plano", new AlertOptions() { OkButtonText = "Ok", Style = "border-radius:30px;" });
+                }
+                catch (Exception ex)
+                {
+                    await DialogService.Alert($"Error al procesar el archivo: {ex.Message}", "Importar Plano", new AlertOptions() { OkButtonText = "Ok", Style = "border-radius:30px;" });
+                }
                 bot = true;
                 bot2 = false;
                 StateHasChanged();

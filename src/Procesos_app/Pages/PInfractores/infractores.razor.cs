@@ -616,13 +616,14 @@ public class Pinfractores : ComponentBase
                 Console.WriteLine("Detail: " + ex.Detail);
                 Console.WriteLine("Hint: " + ex.Hint);
                 Console.WriteLine($"Position: {ex.Position}");
+                await dialogService.Alert("Error al actualizar el infractor: " + ex.MessageText, "Alerta", new AlertOptions() { OkButtonText = "Ok", Style = "border-radius:30px;" });
 
             }
             catch (Exception ex)
             {
 
                 Console.WriteLine("Error: " + ex.Message);
-
+                await dialogService.Alert("Error al actualizar el infractor: " + ex.Message, "Alerta", new AlertOptions() { OkButtonText = "Ok", Style = "border-radius:30px;" });
             }
         }
         else

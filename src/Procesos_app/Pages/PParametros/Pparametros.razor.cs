@@ -662,7 +662,7 @@ namespace Procesos_app.Pages.PParametros
 
         /// <summary>
         /// Validates first, then saves and confirms with an alert. An exception from the service or
-        /// the alert is caught, and its message goes to errorMessage instead of a dialog.
+        /// the alert is caught, and its message is shown in an alert.
         /// </summary>
         protected async Task Editparm()
         {
@@ -681,6 +681,7 @@ namespace Procesos_app.Pages.PParametros
                 catch (Exception ex)
                 {
                     errorMessage = "Error al agregar el Infractor: " + ex.Message;
+                    await DialogService.Alert(errorMessage, "Alerta", new AlertOptions() { OkButtonText = "Ok", Style = "border-radius:30px;" });
                 }
             }
             else

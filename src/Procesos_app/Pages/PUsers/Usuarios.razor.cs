@@ -108,10 +108,12 @@ namespace Procesos_app.Pages.PUsers
             catch (PostgresException ex)
             {
                 Console.WriteLine("Error de PostgreSQL: " + ex.Message);
+                await DialogService.Alert("Error al cargar los usuarios: " + ex.Message, "Alerta", new AlertOptions() { OkButtonText = "Ok", Style = "border-radius:30px;" });
             }
             catch (Exception ex)
             {
                 Console.WriteLine("Error: " + ex.Message);
+                await DialogService.Alert("Error al cargar los usuarios: " + ex.Message, "Alerta", new AlertOptions() { OkButtonText = "Ok", Style = "border-radius:30px;" });
             }
 
             return new List<Usuarios>();
@@ -217,7 +219,7 @@ namespace Procesos_app.Pages.PUsers
                     }
                     if (!string.IsNullOrEmpty(MunicipioSingleton.Municipio))
                     {
-                        userobj.mun = MunicipioSingleton.Municipio.Trim();
+                        userobj.mun ??= MunicipioSingleton.Municipio.Trim();
 
                         Console.WriteLine($"municipio int : {userobj.municipio}");
                         Console.WriteLine("Municipio asignado a userobj.mun: " + userobj.mun);
@@ -236,6 +238,7 @@ namespace Procesos_app.Pages.PUsers
                 catch (Exception ex)
                 {
                     Console.WriteLine("Error al agregar el usuario: " + ex.Message);
+                    await DialogService.Alert("Error al agregar el usuario: " + ex.Message, "Alerta", new AlertOptions() { OkButtonText = "Ok", Style = "border-radius:30px;" });
                 }
             }
             else
@@ -248,7 +251,7 @@ namespace Procesos_app.Pages.PUsers
         {
             if (esModoEditar)
             {
-                if (string.IsNullOrEmpty(nkey)) { await DialogService.Alert("Digite La Clave,", "Alerta", new AlertOptions() { OkButtonText = "Ok", Style = "border-radius:30px;" }); return; }
+                if (string.IsNullOrEmpty(nkey) || string.IsNullOrEmpty(nkey1)) { await DialogService.Alert("Digite La Clave,", "Alerta", new AlertOptions() { OkButtonText = "Ok", Style = "border-radius:30px;" }); return; }
                 var Verify_Pass = UsuariosServices.ValidatePasswordHash(nkey, userobj.clave);
                 if (!Verify_Pass)
                 {
@@ -262,6 +265,7 @@ namespace Procesos_app.Pages.PUsers
                 }
 
                 var rest_Key = await UsuariosServices.Change_key(userobj.id, nkey1);
+                if (rest_Key == 0) { await DialogService.Alert("La Contraseña No Fue Cambiada,", "Alerta", new AlertOptions() { OkButtonText = "Ok", Style = "border-radius:30px;" }); return; }
                 userobj.clave = (await UsuariosServices.GetUserById(userobj.id))?.clave;
                 await DialogService.Alert("Contraseña Cambiada,", "Alerta", new AlertOptions() { OkButtonText = "Ok", Style = "border-radius:30px;" });
                 mostrarClave = false;

@@ -121,6 +121,7 @@ namespace Procesos_app.Shared.Services
             catch (Exception e)
             {
                 Console.WriteLine("Error en consulta Liquidacion: "+e.Message);
+                throw;
             }
             finally
             {

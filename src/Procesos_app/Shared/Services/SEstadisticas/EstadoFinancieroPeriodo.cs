@@ -201,9 +201,8 @@ group by 1";
                 }
                 catch (Exception ex)
                 {
-                    // The error is only logged. The caller gets an empty list, the same as for a
-                    // range with no fines.
                     Console.WriteLine("Error en GenerarAcuerdo: " + ex.Message);
+                    throw;
                 }
 
 

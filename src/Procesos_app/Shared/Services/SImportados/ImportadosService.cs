@@ -126,15 +126,14 @@ namespace Procesos_app.Shared.Services.SImportados
         }
 
         /// <summary>
-        /// The fines named in the staged payments become estado 2 (pagado). The comparendo is the
-        /// last column of a payments line, so a carriage return left by the line split is trimmed.
+        /// The fines named in the staged payments become estado 2 (pagado).
         /// </summary>
         public async Task<int> Procesa_Rec(int id)
         {
             using (var connection = Conexion())
             {
                 return connection.Execute(@"UPDATE comparendos SET estado=2
-                    WHERE comparendo IN (SELECT btrim(comparendo,E' \r') FROM recaudo_externo)");
+                    WHERE comparendo IN (SELECT comparendo FROM recaudo_externo)");
             }
         }
     }
