@@ -680,7 +680,7 @@ namespace Procesos_app.Pages.PParametros
                 }
                 catch (Exception ex)
                 {
-                    errorMessage = "Error al agregar el Infractor: " + ex.Message;
+                    errorMessage = "Error al guardar los parametros: " + ex.Message;
                     await DialogService.Alert(errorMessage, "Alerta", new AlertOptions() { OkButtonText = "Ok", Style = "border-radius:30px;" });
                 }
             }
