@@ -128,11 +128,11 @@ namespace Procesos_app.Pages.PCoctivos
             // enabled only while option 1 is chosen.
             builder.AddAttribute(46, "disabled", Iscomp);
             builder.AddAttribute(47, "class", "form-control col-auto");
-            builder.AddAttribute(48, "value", BindConverter.FormatValue(pcomp, (CultureInfo)null));
+            builder.AddAttribute(48, "value", BindConverter.FormatValue(pcomp));
             // The binder writes pcomp on change, when the input loses focus, not on every
             // keystroke. pcomp can also be overwritten by obtenercompare after the search popup
             // closes.
-            builder.AddAttribute(49, "onchange", EventCallback.Factory.CreateBinder(this, value => pcomp = value, pcomp, (CultureInfo)null));
+            builder.AddAttribute(49, "onchange", EventCallback.Factory.CreateBinder(this, value => pcomp = value, pcomp));
             // Tells the renderer that the onchange binder updates "value", so the DOM value and
             // the field stay in sync after a diff.
             builder.SetUpdatesAttributeName("value");
@@ -229,8 +229,8 @@ namespace Procesos_app.Pages.PCoctivos
             // tran is an int shown in a text box. It is normally filled by picking a row in the
             // popup (EnviarDatos), but typed digits are parsed too, and unparsable text keeps the
             // old number.
-            builder.AddAttribute(112, "value", BindConverter.FormatValue(tran, (CultureInfo)null));
-            builder.AddAttribute(113, "onchange", EventCallback.Factory.CreateBinder(this, value => tran = value, tran, (CultureInfo)null));
+            builder.AddAttribute(112, "value", BindConverter.FormatValue(tran));
+            builder.AddAttribute(113, "onchange", EventCallback.Factory.CreateBinder(this, value => tran = value, tran));
             builder.SetUpdatesAttributeName("value");
             builder.CloseElement();
             builder.AddMarkupContent(114, "\r\n                            ");
@@ -283,9 +283,9 @@ namespace Procesos_app.Pages.PCoctivos
                 builder.OpenComponent<RadzenProgressBar>(146);
                 // Value is set, but the bar is in Indeterminate mode and ShowValue is false, so
                 // the number is not shown.
-                builder.AddAttribute(147, "Value", (object)100d);
-                builder.AddAttribute(148, "ShowValue", (object)false);
-                builder.AddAttribute(149, "Mode", (object)ProgressBarMode.Indeterminate);
+                builder.AddAttribute(147, "Value", 100d);
+                builder.AddAttribute(148, "ShowValue", false);
+                builder.AddAttribute(149, "Mode", ProgressBarMode.Indeterminate);
                 builder.CloseComponent();
                 builder.CloseElement();
             }
@@ -308,90 +308,90 @@ namespace Procesos_app.Pages.PCoctivos
             builder.OpenElement(162, "div");
             builder.AddAttribute(163, "class", "card-body  mt-1");
             builder.OpenComponent<RadzenDataGrid<Coactivos>>(164);
-            builder.AddAttribute(165, "AllowFiltering", (object)true);
-            builder.AddAttribute(166, "AllowColumnResize", (object)true);
-            builder.AddAttribute(167, "AllowAlternatingRows", (object)false);
-            builder.AddAttribute(168, "FilterMode", (object)FilterMode.SimpleWithMenu);
-            builder.AddAttribute(169, "AllowGrouping", (object)false);
-            builder.AddAttribute(170, "AllowSorting", (object)true);
-            builder.AddAttribute(171, "PageSize", (object)8);
-            builder.AddAttribute(172, "AllowPaging", (object)true);
-            builder.AddAttribute(173, "PagerHorizontalAlign", (object)HorizontalAlign.Left);
+            builder.AddAttribute(165, "AllowFiltering", true);
+            builder.AddAttribute(166, "AllowColumnResize", true);
+            builder.AddAttribute(167, "AllowAlternatingRows", false);
+            builder.AddAttribute(168, "FilterMode", FilterMode.SimpleWithMenu);
+            builder.AddAttribute(169, "AllowGrouping", false);
+            builder.AddAttribute(170, "AllowSorting", true);
+            builder.AddAttribute(171, "PageSize", 8);
+            builder.AddAttribute(172, "AllowPaging", true);
+            builder.AddAttribute(173, "PagerHorizontalAlign", HorizontalAlign.Left);
             // The grid reads Itemlist directly. Carga_datos replaces the whole list, so the grid
             // only refreshes when a new list reference is assigned and the page re-renders.
-            builder.AddAttribute(174, "Data", (object)(IEnumerable<Coactivos>)Itemlist);
-            builder.AddAttribute(175, "ColumnWidth", (object)"350px");
-            builder.AddAttribute(176, "LogicalFilterOperator", (object)LogicalFilterOperator.Or);
-            builder.AddAttribute(177, "ShowPagingSummary", (object)true);
+            builder.AddAttribute(174, "Data", Itemlist);
+            builder.AddAttribute(175, "ColumnWidth", "350px");
+            builder.AddAttribute(176, "LogicalFilterOperator", LogicalFilterOperator.Or);
+            builder.AddAttribute(177, "ShowPagingSummary", true);
             // isLoading is true only between ShowLoading's two assignments, so whether the grid
             // ever renders a loading state depends on a render happening during the Task.Yield.
-            builder.AddAttribute(178, "IsLoading", (object)isLoading);
+            builder.AddAttribute(178, "IsLoading", isLoading);
             builder.AddAttribute(179, "Columns", (RenderFragment)(columns =>
             {
                 columns.OpenComponent<RadzenDataGridColumn<Coactivos>>(180);
-                columns.AddAttribute(181, "Property", (object)"id");
-                columns.AddAttribute(182, "Title", (object)"Expediente");
-                columns.AddAttribute(183, "Frozen", (object)true);
-                columns.AddAttribute(184, "Width", (object)"130px");
-                columns.AddAttribute(185, "Filterable", (object)true);
-                columns.AddAttribute(186, "HeaderCssClass", (object)"rz-background-color-primary-lighter");
+                columns.AddAttribute(181, "Property", "id");
+                columns.AddAttribute(182, "Title", "Expediente");
+                columns.AddAttribute(183, "Frozen", true);
+                columns.AddAttribute(184, "Width", "130px");
+                columns.AddAttribute(185, "Filterable", true);
+                columns.AddAttribute(186, "HeaderCssClass", "rz-background-color-primary-lighter");
                 columns.CloseComponent();
                 columns.AddMarkupContent(187, "\r\n                                    ");
                 columns.OpenComponent<RadzenDataGridColumn<Coactivos>>(188);
-                columns.AddAttribute(189, "Property", (object)"comparendo");
-                columns.AddAttribute(190, "Title", (object)"Comparendo");
-                columns.AddAttribute(191, "Frozen", (object)true);
-                columns.AddAttribute(192, "Width", (object)"210px");
-                columns.AddAttribute(193, "Filterable", (object)false);
-                columns.AddAttribute(194, "HeaderCssClass", (object)"rz-background-color-primary-lighter");
+                columns.AddAttribute(189, "Property", "comparendo");
+                columns.AddAttribute(190, "Title", "Comparendo");
+                columns.AddAttribute(191, "Frozen", true);
+                columns.AddAttribute(192, "Width", "210px");
+                columns.AddAttribute(193, "Filterable", false);
+                columns.AddAttribute(194, "HeaderCssClass", "rz-background-color-primary-lighter");
                 columns.CloseComponent();
                 columns.AddMarkupContent(195, "\r\n                                    ");
                 columns.OpenComponent<RadzenDataGridColumn<Coactivos>>(196);
-                columns.AddAttribute(197, "Property", (object)"fecha_comp");
-                columns.AddAttribute(198, "Title", (object)"Fecha");
-                columns.AddAttribute(199, "Width", (object)"120px");
-                columns.AddAttribute(200, "Filterable", (object)false);
-                columns.AddAttribute(201, "HeaderCssClass", (object)"rz-background-color-primary-lighter");
+                columns.AddAttribute(197, "Property", "fecha_comp");
+                columns.AddAttribute(198, "Title", "Fecha");
+                columns.AddAttribute(199, "Width", "120px");
+                columns.AddAttribute(200, "Filterable", false);
+                columns.AddAttribute(201, "HeaderCssClass", "rz-background-color-primary-lighter");
                 columns.CloseComponent();
                 columns.AddMarkupContent(202, "\r\n                                    ");
                 columns.OpenComponent<RadzenDataGridColumn<Coactivos>>(203);
-                columns.AddAttribute(204, "Property", (object)"cedula");
-                columns.AddAttribute(205, "Title", (object)"Cédula");
-                columns.AddAttribute(206, "Width", (object)"140px");
-                columns.AddAttribute(207, "HeaderCssClass", (object)"rz-background-color-primary-lighter");
+                columns.AddAttribute(204, "Property", "cedula");
+                columns.AddAttribute(205, "Title", "Cédula");
+                columns.AddAttribute(206, "Width", "140px");
+                columns.AddAttribute(207, "HeaderCssClass", "rz-background-color-primary-lighter");
                 columns.CloseComponent();
                 columns.AddMarkupContent(208, "\r\n                                    ");
                 columns.OpenComponent<RadzenDataGridColumn<Coactivos>>(209);
-                columns.AddAttribute(210, "Property", (object)"nombres");
-                columns.AddAttribute(211, "Title", (object)"Nombre Infraactor");
-                columns.AddAttribute(212, "Width", (object)"280px");
-                columns.AddAttribute(213, "Filterable", (object)false);
-                columns.AddAttribute(214, "HeaderCssClass", (object)"rz-background-color-primary-lighter");
+                columns.AddAttribute(210, "Property", "nombres");
+                columns.AddAttribute(211, "Title", "Nombre Infraactor");
+                columns.AddAttribute(212, "Width", "280px");
+                columns.AddAttribute(213, "Filterable", false);
+                columns.AddAttribute(214, "HeaderCssClass", "rz-background-color-primary-lighter");
                 columns.CloseComponent();
                 columns.AddMarkupContent(215, "\r\n                                    ");
                 columns.OpenComponent<RadzenDataGridColumn<Coactivos>>(216);
-                columns.AddAttribute(217, "Property", (object)"infraccion");
-                columns.AddAttribute(218, "Title", (object)"Infracción");
-                columns.AddAttribute(219, "Width", (object)"110px");
-                columns.AddAttribute(220, "Filterable", (object)false);
-                columns.AddAttribute(221, "HeaderCssClass", (object)"rz-background-color-primary-lighter");
+                columns.AddAttribute(217, "Property", "infraccion");
+                columns.AddAttribute(218, "Title", "Infracción");
+                columns.AddAttribute(219, "Width", "110px");
+                columns.AddAttribute(220, "Filterable", false);
+                columns.AddAttribute(221, "HeaderCssClass", "rz-background-color-primary-lighter");
                 columns.CloseComponent();
                 columns.AddMarkupContent(222, "\r\n                                    ");
                 columns.OpenComponent<RadzenDataGridColumn<Coactivos>>(223);
-                columns.AddAttribute(224, "Property", (object)"fecha_mdto");
-                columns.AddAttribute(225, "Title", (object)"Fecha Mandanmiento");
-                columns.AddAttribute(226, "Frozen", (object)true);
-                columns.AddAttribute(227, "Filterable", (object)false);
-                columns.AddAttribute(228, "Width", (object)"160px");
-                columns.AddAttribute(229, "HeaderCssClass", (object)"rz-background-color-primary-lighter");
+                columns.AddAttribute(224, "Property", "fecha_mdto");
+                columns.AddAttribute(225, "Title", "Fecha Mandanmiento");
+                columns.AddAttribute(226, "Frozen", true);
+                columns.AddAttribute(227, "Filterable", false);
+                columns.AddAttribute(228, "Width", "160px");
+                columns.AddAttribute(229, "HeaderCssClass", "rz-background-color-primary-lighter");
                 columns.CloseComponent();
                 columns.AddMarkupContent(230, "\r\n                                    ");
                 columns.OpenComponent<RadzenDataGridColumn<Coactivos>>(231);
-                columns.AddAttribute(232, "Property", (object)"valor");
-                columns.AddAttribute(233, "Title", (object)"Valor");
-                columns.AddAttribute(234, "Width", (object)"160px");
-                columns.AddAttribute(235, "Filterable", (object)false);
-                columns.AddAttribute(236, "HeaderCssClass", (object)"rz-background-color-primary-lighter");
+                columns.AddAttribute(232, "Property", "valor");
+                columns.AddAttribute(233, "Title", "Valor");
+                columns.AddAttribute(234, "Width", "160px");
+                columns.AddAttribute(235, "Filterable", false);
+                columns.AddAttribute(236, "HeaderCssClass", "rz-background-color-primary-lighter");
                 columns.AddAttribute(237, "Template", (RenderFragment<Coactivos>)(item => cell =>
                 {
                     cell.OpenElement(238, "span");
@@ -403,8 +403,8 @@ namespace Procesos_app.Pages.PCoctivos
                 columns.CloseComponent();
                 columns.AddMarkupContent(240, "\r\n                                    ");
                 columns.OpenComponent<RadzenDataGridColumn<Coactivos>>(241);
-                columns.AddAttribute(242, "Width", (object)"80px");
-                columns.AddAttribute(243, "Filterable", (object)false);
+                columns.AddAttribute(242, "Width", "80px");
+                columns.AddAttribute(243, "Filterable", false);
                 columns.CloseComponent();
             }));
             builder.CloseComponent();
@@ -450,58 +450,58 @@ namespace Procesos_app.Pages.PCoctivos
             if (Tranlist != null)
             {
                 builder.OpenComponent<RadzenDataGrid<Transac_Report>>(268);
-                builder.AddAttribute(269, "AllowFiltering", (object)true);
-                builder.AddAttribute(270, "AllowColumnResize", (object)true);
-                builder.AddAttribute(271, "AllowAlternatingRows", (object)false);
-                builder.AddAttribute(272, "FilterMode", (object)FilterMode.SimpleWithMenu);
-                builder.AddAttribute(273, "AllowGrouping", (object)false);
-                builder.AddAttribute(274, "AllowSorting", (object)true);
-                builder.AddAttribute(275, "PageSize", (object)8);
-                builder.AddAttribute(276, "AllowPaging", (object)true);
-                builder.AddAttribute(277, "PagerHorizontalAlign", (object)HorizontalAlign.Left);
-                builder.AddAttribute(278, "Data", (object)(IEnumerable<Transac_Report>)Tranlist);
-                builder.AddAttribute(279, "ColumnWidth", (object)"350px");
+                builder.AddAttribute(269, "AllowFiltering", true);
+                builder.AddAttribute(270, "AllowColumnResize", true);
+                builder.AddAttribute(271, "AllowAlternatingRows", false);
+                builder.AddAttribute(272, "FilterMode", FilterMode.SimpleWithMenu);
+                builder.AddAttribute(273, "AllowGrouping", false);
+                builder.AddAttribute(274, "AllowSorting", true);
+                builder.AddAttribute(275, "PageSize", 8);
+                builder.AddAttribute(276, "AllowPaging", true);
+                builder.AddAttribute(277, "PagerHorizontalAlign", HorizontalAlign.Left);
+                builder.AddAttribute(278, "Data", Tranlist);
+                builder.AddAttribute(279, "ColumnWidth", "350px");
                 // Single selection keeps selectedtran at no more than one row, which is why
                 // EnviarDatos reads only index 0.
-                builder.AddAttribute(280, "SelectionMode", (object)DataGridSelectionMode.Single);
-                builder.AddAttribute(281, "LogicalFilterOperator", (object)LogicalFilterOperator.Or);
-                builder.AddAttribute(282, "ShowPagingSummary", (object)true);
-                builder.AddAttribute(283, "IsLoading", (object)isLoading);
-                builder.AddAttribute(284, "Value", (object)selectedtran);
+                builder.AddAttribute(280, "SelectionMode", DataGridSelectionMode.Single);
+                builder.AddAttribute(281, "LogicalFilterOperator", LogicalFilterOperator.Or);
+                builder.AddAttribute(282, "ShowPagingSummary", true);
+                builder.AddAttribute(283, "IsLoading", isLoading);
+                builder.AddAttribute(284, "Value", selectedtran);
                 // The grid hands back a new list on selection, and that list replaces selectedtran
                 // wholesale.
-                builder.AddAttribute(285, "ValueChanged", (object)EventCallback.Factory.Create<IList<Transac_Report>>(this, value => selectedtran = value));
+                builder.AddAttribute(285, "ValueChanged", EventCallback.Factory.Create<IList<Transac_Report>>(this, value => selectedtran = value));
                 builder.AddAttribute(286, "Columns", (RenderFragment)(columns =>
                 {
                     columns.OpenComponent<RadzenDataGridColumn<Transac_Report>>(287);
-                    columns.AddAttribute(288, "Property", (object)"transaccion");
-                    columns.AddAttribute(289, "Title", (object)"Transacción");
-                    columns.AddAttribute(290, "Frozen", (object)true);
-                    columns.AddAttribute(291, "Width", (object)"190px");
-                    columns.AddAttribute(292, "Filterable", (object)false);
-                    columns.AddAttribute(293, "HeaderCssClass", (object)"rz-background-color-primary-lighter");
+                    columns.AddAttribute(288, "Property", "transaccion");
+                    columns.AddAttribute(289, "Title", "Transacción");
+                    columns.AddAttribute(290, "Frozen", true);
+                    columns.AddAttribute(291, "Width", "190px");
+                    columns.AddAttribute(292, "Filterable", false);
+                    columns.AddAttribute(293, "HeaderCssClass", "rz-background-color-primary-lighter");
                     columns.CloseComponent();
                     columns.AddMarkupContent(294, "\r\n                            ");
                     columns.OpenComponent<RadzenDataGridColumn<Transac_Report>>(295);
-                    columns.AddAttribute(296, "Property", (object)"fecha");
-                    columns.AddAttribute(297, "Title", (object)"Fecha");
-                    columns.AddAttribute(298, "Width", (object)"120px");
-                    columns.AddAttribute(299, "Filterable", (object)false);
-                    columns.AddAttribute(300, "HeaderCssClass", (object)"rz-background-color-primary-lighter");
+                    columns.AddAttribute(296, "Property", "fecha");
+                    columns.AddAttribute(297, "Title", "Fecha");
+                    columns.AddAttribute(298, "Width", "120px");
+                    columns.AddAttribute(299, "Filterable", false);
+                    columns.AddAttribute(300, "HeaderCssClass", "rz-background-color-primary-lighter");
                     columns.CloseComponent();
                     columns.AddMarkupContent(301, "\r\n                            ");
                     columns.OpenComponent<RadzenDataGridColumn<Transac_Report>>(302);
-                    columns.AddAttribute(303, "Property", (object)"No");
-                    columns.AddAttribute(304, "Title", (object)"Cantidad");
-                    columns.AddAttribute(305, "Width", (object)"160px");
-                    columns.AddAttribute(306, "Filterable", (object)false);
-                    columns.AddAttribute(307, "HeaderCssClass", (object)"rz-background-color-primary-lighter");
+                    columns.AddAttribute(303, "Property", "No");
+                    columns.AddAttribute(304, "Title", "Cantidad");
+                    columns.AddAttribute(305, "Width", "160px");
+                    columns.AddAttribute(306, "Filterable", false);
+                    columns.AddAttribute(307, "HeaderCssClass", "rz-background-color-primary-lighter");
                     columns.CloseComponent();
                     columns.AddMarkupContent(308, "\r\n                            ");
                     columns.OpenComponent<RadzenDataGridColumn<Transac_Report>>(309);
-                    columns.AddAttribute(310, "Width", (object)"80px");
-                    columns.AddAttribute(311, "Filterable", (object)false);
-                    columns.AddAttribute(312, "HeaderCssClass", (object)"rz-background-color-primary-lighter");
+                    columns.AddAttribute(310, "Width", "80px");
+                    columns.AddAttribute(311, "Filterable", false);
+                    columns.AddAttribute(312, "HeaderCssClass", "rz-background-color-primary-lighter");
                     columns.CloseComponent();
                 }));
                 builder.CloseComponent();

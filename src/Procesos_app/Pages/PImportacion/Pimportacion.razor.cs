@@ -189,7 +189,7 @@ namespace Procesos_app.Pages.PImportacion
                 builder.AddAttribute(93, "PageSize", 8);
                 builder.AddAttribute(94, "AllowPaging", true);
                 builder.AddAttribute(95, "PagerHorizontalAlign", HorizontalAlign.Left);
-                builder.AddAttribute(96, "Data", (IEnumerable<Importados>)Itemlist);
+                builder.AddAttribute(96, "Data", Itemlist);
                 builder.AddAttribute(97, "ColumnWidth", "350px");
                 builder.AddAttribute(98, "LogicalFilterOperator", LogicalFilterOperator.Or);
                 builder.AddAttribute(99, "ShowPagingSummary", true);
@@ -261,7 +261,7 @@ namespace Procesos_app.Pages.PImportacion
 
                     columnas.OpenComponent<RadzenDataGridColumn<Importados>>(148);
                     columnas.AddAttribute(149, "Width", "80px");
-                    columnas.AddAttribute(150, "FilterValue", (object)false);
+                    columnas.AddAttribute(150, "FilterValue", false);
                     columnas.AddAttribute(151, "HeaderCssClass", "rz-background-color-secondary-lighter");
                     columnas.AddAttribute(152, "Template", (RenderFragment<Importados>)(registro => celda => { }));
                     columnas.CloseComponent();
@@ -357,7 +357,7 @@ namespace Procesos_app.Pages.PImportacion
                 builder.AddAttribute(209, "PageSize", 8);
                 builder.AddAttribute(210, "AllowPaging", true);
                 builder.AddAttribute(211, "PagerHorizontalAlign", HorizontalAlign.Left);
-                builder.AddAttribute(212, "Data", (IEnumerable<Recaudo_Externo>)Itemlistrec);
+                builder.AddAttribute(212, "Data", Itemlistrec);
                 builder.AddAttribute(213, "ColumnWidth", "350px");
                 builder.AddAttribute(214, "LogicalFilterOperator", LogicalFilterOperator.Or);
                 builder.AddAttribute(215, "ShowPagingSummary", true);
@@ -423,7 +423,7 @@ namespace Procesos_app.Pages.PImportacion
 
                     columnas.OpenComponent<RadzenDataGridColumn<Recaudo_Externo>>(261);
                     columnas.AddAttribute(262, "Width", "80px");
-                    columnas.AddAttribute(263, "FilterValue", (object)false);
+                    columnas.AddAttribute(263, "FilterValue", false);
                     columnas.AddAttribute(264, "Template", (RenderFragment<Recaudo_Externo>)(registro => celda => { }));
                     columnas.CloseComponent();
                 }));

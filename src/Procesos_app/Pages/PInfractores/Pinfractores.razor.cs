@@ -143,7 +143,7 @@ public class Pinfractores : ComponentBase
         builder.AddAttribute(56, "PageSize", 8);
         builder.AddAttribute(57, "AllowPaging", true);
         builder.AddAttribute(58, "PagerHorizontalAlign", HorizontalAlign.Left);
-        builder.AddAttribute(59, "Data", (IEnumerable<Infractores>)infractores);
+        builder.AddAttribute(59, "Data", infractores);
         builder.AddAttribute(60, "ColumnWidth", "350px");
         // With Or, a row passes filtering when any column filter matches, not all of them.
         builder.AddAttribute(61, "LogicalFilterOperator", LogicalFilterOperator.Or);
@@ -205,7 +205,7 @@ public class Pinfractores : ComponentBase
             columns.AddAttribute(110, "Filterable", false);
             // This column only hosts the edit button and has no Property, so filtering is switched
             // off for it.
-            columns.AddAttribute(111, "FilterValue", (object)false);
+            columns.AddAttribute(111, "FilterValue", false);
             columns.AddAttribute(112, "HeaderCssClass", "rz-background-color-primary-lighter");
             columns.AddAttribute(113, "Template", (RenderFragment<Infractores>)(infractor => cell =>
             {

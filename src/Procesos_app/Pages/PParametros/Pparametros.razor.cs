@@ -80,7 +80,7 @@ namespace Procesos_app.Pages.PParametros
             builder.AddMarkupContent(8, "<div class=\"card-header p-0\" style=\"background-color:#112366; height: 31px \"><h5 class=\"card-title ms-3\" style=\"color:white\">Parámetros Del Sistema</h5></div>");
 
             builder.OpenComponent<EditForm>(9);
-            builder.AddAttribute(10, "Model", (object)param_obj);
+            builder.AddAttribute(10, "Model", param_obj);
             // The EditContext argument is ignored. The form content is rebuilt from param_obj,
             // which is bound field by field through the binders, not through EditForm validation.
             builder.AddAttribute(11, "ChildContent", (RenderFragment<EditContext>)(context => formulario => ConstruirFormulario(formulario)));
@@ -215,7 +215,7 @@ namespace Procesos_app.Pages.PParametros
                 builder.AddAttribute(238, "PagerHorizontalAlign", HorizontalAlign.Left);
                 // The grid gets the same list instance loaded in OnInitializedAsync. Changes made
                 // through Editar appear in the grid without reloading.
-                builder.AddAttribute(239, "Data", (IEnumerable<Estados_proc>)estados_list);
+                builder.AddAttribute(239, "Data", estados_list);
                 builder.AddAttribute(240, "ColumnWidth", "350px");
                 builder.AddAttribute(241, "LogicalFilterOperator", LogicalFilterOperator.Or);
                 builder.AddAttribute(242, "ShowPagingSummary", true);
@@ -228,7 +228,7 @@ namespace Procesos_app.Pages.PParametros
 
                     columnas.OpenComponent<RadzenDataGridColumn<Estados_proc>>(266);
                     columnas.AddAttribute(267, "Width", "80px");
-                    columnas.AddAttribute(268, "FilterValue", (object)false);
+                    columnas.AddAttribute(268, "FilterValue", false);
                     columnas.AddAttribute(269, "Filterable", false);
                     columnas.AddAttribute(270, "HeaderCssClass", "rz-background-color-secondary-lighter");
                     // The button captures the row instance of its own cell, so Editar always
