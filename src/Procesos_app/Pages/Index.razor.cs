@@ -43,8 +43,7 @@ public partial class Index
 	/// </summary>
 	private string FormatAsUSD(object value)
 	{
-		string toret = ((double)value).ToString();
-		return toret;
+		return ((double)value).ToString();
 	}
 
 
@@ -64,7 +63,6 @@ public partial class Index
 	}
 	void OnSeriesClick(Radzen.SeriesClickEventArgs args)
 	{
-		string hola = "xxxx";
 	}
 
 	private async Task Carga_datos()

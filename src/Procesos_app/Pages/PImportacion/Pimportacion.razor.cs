@@ -572,8 +572,7 @@ namespace Procesos_app.Pages.PImportacion
                     using (var stream = archivo.OpenReadStream(maxAllowedSize: 512000))
                     using (var reader = new StreamReader(stream))
                     {
-                        string readfile = await reader.ReadToEndAsync();
-                        string archivotxt = readfile;
+                        string archivotxt = await reader.ReadToEndAsync();
                         var archivodividido = archivotxt.Split('\n');
 
                         ImportServices.DeleteRec();
@@ -628,7 +627,7 @@ namespace Procesos_app.Pages.PImportacion
            if (user.Identity?.IsAuthenticated ?? false)
            {
                userHasAccess = user.Claims.Any(c =>
-                   c.Type == "http://schemas.microsoft.com/ws/2008/06/identity/claims/role" &&
+                   c.Type == ClaimTypes.Role &&
                    c.Value == requiredRole);
 
                if (userHasAccess)
