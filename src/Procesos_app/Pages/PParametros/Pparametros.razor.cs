@@ -48,7 +48,7 @@ namespace Procesos_app.Pages.PParametros
         public bool isLoading = false;
 
     
-        private Estados_proc agentesobj = new Estados_proc();
+        private Estados_proc estadoobj = new Estados_proc();
 
         public Parametros param_obj { get; set; } = new Parametros();
 
@@ -233,13 +233,13 @@ namespace Procesos_app.Pages.PParametros
                     columnas.AddAttribute(270, "HeaderCssClass", "rz-background-color-secondary-lighter");
                     // The button captures the row instance of its own cell, so Editar always
                     // receives the object shown in that row.
-                    columnas.AddAttribute(271, "Template", (RenderFragment<Estados_proc>)(agentes => boton =>
+                    columnas.AddAttribute(271, "Template", (RenderFragment<Estados_proc>)(estado => boton =>
                     {
                         boton.OpenElement(272, "button");
                         boton.AddAttribute(273, "type", "button");
                         boton.AddAttribute(274, "class", "btn btn-primary");
                         boton.AddAttribute(275, "Style", "font-size:12px;border-radius:15px;");
-                        boton.AddAttribute(276, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Editar(agentes)));
+                        boton.AddAttribute(276, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Editar(estado)));
                         boton.AddContent(277, "Editar");
                         boton.CloseElement();
                     }));
@@ -347,9 +347,9 @@ namespace Procesos_app.Pages.PParametros
 
             builder.OpenElement(376, "div");
             builder.AddAttribute(377, "class", "modal-body bg-light bg-gradient");
-            // Guards the body because agentesobj is bound directly. The header and footer render
+            // Guards the body because estadoobj is bound directly. The header and footer render
             // even when no state is selected.
-            if (agentesobj != null)
+            if (estadoobj != null)
             {
                 builder.OpenElement(378, "div");
                 builder.AddAttribute(379, "class", "row");
@@ -365,8 +365,8 @@ namespace Procesos_app.Pages.PParametros
                 // The id is shown read-only. The binder stays, but the user cannot type into it,
                 // so the row being edited keeps its key.
                 builder.AddAttribute(389, "readonly");
-                builder.AddAttribute(390, "value", BindConverter.FormatValue(agentesobj.id));
-                builder.AddAttribute(391, "onchange", EventCallback.Factory.CreateBinder(this, (int valor) => agentesobj.id = valor, agentesobj.id));
+                builder.AddAttribute(390, "value", BindConverter.FormatValue(estadoobj.id));
+                builder.AddAttribute(391, "onchange", EventCallback.Factory.CreateBinder(this, (int valor) => estadoobj.id = valor, estadoobj.id));
                 builder.SetUpdatesAttributeName("value");
                 builder.CloseElement();
                 builder.CloseElement();
@@ -381,8 +381,8 @@ namespace Procesos_app.Pages.PParametros
                 builder.AddAttribute(398, "type", "text");
                 builder.AddAttribute(399, "class", "form-control");
                 builder.AddAttribute(400, "style", "font-weight: bold;");
-                builder.AddAttribute(401, "value", BindConverter.FormatValue(agentesobj.nombre));
-                builder.AddAttribute(402, "onchange", EventCallback.Factory.CreateBinder(this, (string valor) => agentesobj.nombre = valor, agentesobj.nombre));
+                builder.AddAttribute(401, "value", BindConverter.FormatValue(estadoobj.nombre));
+                builder.AddAttribute(402, "onchange", EventCallback.Factory.CreateBinder(this, (string valor) => estadoobj.nombre = valor, estadoobj.nombre));
                 builder.SetUpdatesAttributeName("value");
                 builder.CloseElement();
                 builder.CloseElement();
@@ -398,8 +398,8 @@ namespace Procesos_app.Pages.PParametros
                 builder.AddAttribute(410, "type", "text");
                 builder.AddAttribute(411, "class", "form-control");
                 builder.AddAttribute(412, "maxlength", "20");
-                builder.AddAttribute(413, "value", BindConverter.FormatValue(agentesobj.porc));
-                builder.AddAttribute(414, "onchange", EventCallback.Factory.CreateBinder(this, (float valor) => agentesobj.porc = valor, agentesobj.porc));
+                builder.AddAttribute(413, "value", BindConverter.FormatValue(estadoobj.porc));
+                builder.AddAttribute(414, "onchange", EventCallback.Factory.CreateBinder(this, (float valor) => estadoobj.porc = valor, estadoobj.porc));
                 builder.SetUpdatesAttributeName("value");
                 builder.CloseElement();
                 builder.CloseElement();
@@ -427,9 +427,9 @@ namespace Procesos_app.Pages.PParametros
             builder.AddAttribute(432, "type", "button");
             builder.AddAttribute(433, "Style", "font-size:12px; border-radius:15px;");
             builder.AddAttribute(434, "class", "btn btn-primary bg-success text-white");
-            // Sends the current agentesobj, which is the same instance as the grid row chosen in
+            // Sends the current estadoobj, which is the same instance as the grid row chosen in
             // Editar.
-            builder.AddAttribute(435, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Actualizar(agentesobj)));
+            builder.AddAttribute(435, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Actualizar(estadoobj)));
             builder.AddMarkupContent(436, "<span>Actualizar</span>");
             builder.CloseElement();
             builder.CloseElement();
@@ -561,9 +561,9 @@ namespace Procesos_app.Pages.PParametros
         /// Saves one state's percentage through the service. A result greater than 0 is treated as
         /// success.
         /// </summary>
-        private async Task Actualizar(Estados_proc agentes)
+        private async Task Actualizar(Estados_proc estado)
         {
-            int result = await ParametroService.EditEstados(agentes);
+            int result = await ParametroService.EditEstados(estado);
             if (result > 0)
             {
                 // On success the flag ends as false, so the dialog is hidden on the render that
@@ -585,10 +585,10 @@ namespace Procesos_app.Pages.PParametros
         /// Opens the dialog on the row object itself, not a copy. Typing in the dialog changes the
         /// list entry right away, even if the user closes the dialog without pressing Actualizar.
         /// </summary>
-        private void Editar(Estados_proc agentes)
+        private void Editar(Estados_proc estado)
         {
 
-            agentesobj = agentes;
+            estadoobj = estado;
             esModoEditar = true; // Activa el modo edición
             mostrarModal1=true;
 
@@ -697,15 +697,15 @@ namespace Procesos_app.Pages.PParametros
         /// Opens the dialog in edit or add mode. A fresh Estados_proc is created only when adding
         /// or when nothing was selected, so edit mode keeps the row chosen earlier.
         /// </summary>
-        public void MostrarModal1(bool nkey)
+        public void MostrarModal1(bool modoEditar)
         {
             mostrarModal1 = true;
-            esModoEditar = nkey; // Configuración según si es edición o agregar
+            esModoEditar = modoEditar; // Configuración según si es edición o agregar
 
-            // Inicializa agentesobj solo si está vacío o si es una nueva entrada
-            if (!esModoEditar || agentesobj == null)
+            // Inicializa estadoobj solo si está vacío o si es una nueva entrada
+            if (!esModoEditar || estadoobj == null)
             {
-                agentesobj = new Estados_proc();
+                estadoobj = new Estados_proc();
             }
         }
 
