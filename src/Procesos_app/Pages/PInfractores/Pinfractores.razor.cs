@@ -648,10 +648,10 @@ public class Pinfractores : ComponentBase
     /// Opens the pop-up in the given mode. In add mode, or when there is no current record, it
     /// starts from a new empty record. In edit mode it keeps whatever infractoresobj already holds.
     /// </summary>
-    public void MostrarModal(bool nkey)
+    public void MostrarModal(bool modoEditar)
     {
         mostrarModal = true;
-        esModoEditar = nkey;
+        esModoEditar = modoEditar;
         if (!esModoEditar || infractoresobj == null)
         {
 

@@ -153,14 +153,14 @@ namespace Procesos_app.Pages.PUsers
                 }
             }
         }
-        private async Task findbyplaca()
+        private async Task findbyname()
         {
-            List<Usuarios>? multasPorPlaca = await UsuariosServices.GetUserByName(buscarnit);
+            List<Usuarios>? usuariosPorNombre = await UsuariosServices.GetUserByName(buscarnit);
 
-            if (multasPorPlaca != null && multasPorPlaca.Count > 0)
+            if (usuariosPorNombre != null && usuariosPorNombre.Count > 0)
             {
 
-                user_obj = multasPorPlaca;
+                user_obj = usuariosPorNombre;
             }
             else
             {
@@ -289,10 +289,10 @@ namespace Procesos_app.Pages.PUsers
             }
         }
 
-        public void MostrarModal(bool nkey)
+        public void MostrarModal(bool modoEditar)
         {
             mostrarModal = true;
-            esModoEditar = nkey;
+            esModoEditar = modoEditar;
             if (!esModoEditar || userobj == null)
             {
                 userobj = new Usuarios();
