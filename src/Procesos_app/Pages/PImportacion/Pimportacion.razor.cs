@@ -127,7 +127,7 @@ namespace Procesos_app.Pages.PImportacion
                 builder.AddAttribute(50, "type", "button");
                 builder.AddAttribute(51, "Style", "font-size:12px; border-radius:15px;");
                 builder.AddAttribute(52, "class", "btn btn-danger");
-                builder.AddAttribute(53, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, PermisoEliminar));
+                builder.AddAttribute(53, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, PermisoProcesar));
                 builder.AddAttribute(54, "asp-route-id", "");
                 builder.AddContent(55, "Procesar");
                 builder.CloseElement();
@@ -468,7 +468,7 @@ namespace Procesos_app.Pages.PImportacion
                     IBrowserFile archivo = e.File;
                     try
                     {
-                        int Id = 1;
+                        int estado = 1;
                         totalLineas = 0;
                         value = 0;
 
@@ -505,8 +505,8 @@ namespace Procesos_app.Pages.PImportacion
                                         nuevoRegistro.fecha = DateTime.Parse(columnas[2]);
                                         nuevoRegistro.hora = columnas[3];
                                         nuevoRegistro.lugar = columnas[4];
-                                        Id = int.Parse(columnas[53]);
-                                        if (Id == 4) nuevoRegistro.estado = 1; else nuevoRegistro.estado = Id;
+                                        estado = int.Parse(columnas[53]);
+                                        if (estado == 4) nuevoRegistro.estado = 1; else nuevoRegistro.estado = estado;
                                         nuevoRegistro.placa = columnas[7];
                                         nuevoRegistro.tipo_veh = int.Parse(columnas[9]);
                                         nuevoRegistro.tipo_id = int.Parse(columnas[15]);
@@ -618,7 +618,7 @@ namespace Procesos_app.Pages.PImportacion
                 }
             }
         }
-        private async Task PermisoEliminar()
+        private async Task PermisoProcesar()
         {
 
            var authState = await AuthenticationStateProvider.GetAuthenticationStateAsync();
