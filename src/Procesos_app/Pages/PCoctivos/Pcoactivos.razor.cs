@@ -695,10 +695,10 @@ namespace Procesos_app.Pages.PCoctivos
        
 
             }
-            catch (Exception es2)
+            catch (Exception ex)
             {
-                Console.WriteLine("Error en getresoluciones: " + es2.Message);
-                await DialogService.Alert("Error en la consulta: " + es2.Message, "Coactivo", new AlertOptions() { OkButtonText = "Ok", Style = "border-radius:30px;" });
+                Console.WriteLine("Error en getresoluciones: " + ex.Message);
+                await DialogService.Alert("Error en la consulta: " + ex.Message, "Coactivo", new AlertOptions() { OkButtonText = "Ok", Style = "border-radius:30px;" });
             }
 
         }
@@ -732,10 +732,10 @@ namespace Procesos_app.Pages.PCoctivos
                     bot = false;
                     StateHasChanged();
                 }
-                catch (Exception es2)
+                catch (Exception ex)
                 {
-                    Console.WriteLine("Error al generar acuerdo: " + es2.Message);
-                    await DialogService.Alert("Error al pasar a coactivo: " + es2.Message, "Coactivo", new AlertOptions() { OkButtonText = "Ok", Style = "border-radius:30px;" });
+                    Console.WriteLine("Error al generar acuerdo: " + ex.Message);
+                    await DialogService.Alert("Error al pasar a coactivo: " + ex.Message, "Coactivo", new AlertOptions() { OkButtonText = "Ok", Style = "border-radius:30px;" });
                     // Both paths reset bot. Otherwise a failed run would leave the progress bar
                     // showing until the page reloads.
                     bot = false;

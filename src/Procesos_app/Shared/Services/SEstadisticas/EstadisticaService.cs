@@ -185,7 +185,7 @@ group by 1";
         {
             string connectionString = _connectionService.GetConnectionString("DefaultConnectionTemplate");
          
-            var persuasivo = new List<Estadistica_Gen>();
+            var response = new List<Estadistica_Gen>();
             using (var con = new NpgsqlConnection(connectionString))
             {
                 try
@@ -197,7 +197,7 @@ group by 1";
                   var Sql=@"select infraccion as nombre,count(*) as valor from comparendos where fecha>=@pdesde and fecha<=@phasta and estado<>3 group by infraccion";
 
                      var result = await con.QueryAsync<Estadistica_Gen>(Sql, new { pdesde, phasta });                   
-                    persuasivo = result.ToList();
+                    response = result.ToList();
                 }
                 catch (Exception ex)
                 {
@@ -207,7 +207,7 @@ group by 1";
 
 
 
-                return persuasivo;
+                return response;
             }
         }
 
