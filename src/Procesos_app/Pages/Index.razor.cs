@@ -41,7 +41,7 @@ public partial class Index
 	/// <summary>
 	/// Axis values are printed as plain numbers in the current culture, with no currency symbol.
 	/// </summary>
-	private string FormatAsUSD(object value)
+	private string FormatAsNumber(object value)
 	{
 		return ((double)value).ToString();
 	}
